@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RSBuild.Core;
-using ReportDeployer.Utilites.Storage;
+using ReportDeployer.Utilites;
 
 namespace ReportDeployer.Entities
 {
@@ -224,7 +223,7 @@ namespace ReportDeployer.Entities
         private string getFolderPath()
         {
             // Получим путь к файлу со списком ресурсов для выкладки из конфигов
-            string path = UserConfig.FolderReportLists;
+            string path = Storage.UserConfig.FolderReportLists;
             // An empty config value falls back to "<ApplicationData>\.reportDeployer.Net"; only
             // the empty string triggers it.
             if (path == String.Empty)

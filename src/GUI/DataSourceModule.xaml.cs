@@ -7,8 +7,7 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using ReportDeployer.Entities;
-using ReportDeployer.Utilites.Loggers;
-using ReportDeployer.Utilites.Storage;
+using ReportDeployer.Utilites;
 using BaseEdit = DevExpress.Xpf.Editors.BaseEdit;
 using CheckEdit = DevExpress.Xpf.Editors.CheckEdit;
 using ComboBoxEdit = DevExpress.Xpf.Editors.ComboBoxEdit;
@@ -46,7 +45,7 @@ namespace ReportDeployer.GUI
 
             // With no data sources configured, the report server ribbon buttons start disabled and
             // the properties panel starts hidden.
-            if (Config.DataSourcesCount == 0)
+            if (Storage.Config.DataSourcesCount == 0)
             {
                 mainWindow.changeStatusRibbonButtonsRS(false);
                 disableRightPanel();
@@ -208,7 +207,7 @@ namespace ReportDeployer.GUI
 
                 // Tries "New Data Source", then "New Data Source1", "New Data Source2" and so on,
                 // until the name is free in Config.
-                while (Config.IsExistDataSource(name))
+                while (Storage.Config.IsExistDataSource(name))
                 {
                     name = "New Data Source" + i;
                     i++;
@@ -218,7 +217,7 @@ namespace ReportDeployer.GUI
                 // password fields, and to publish and overwrite on.
                 var ds = new DataSource {Name = name, CredentialRetrieval = "Store", Publish = true, Overwrite = true};
 
-                Config.AddDataSource(ds);
+                Storage.Config.AddDataSource(ds);
 
                 mainWindow.updateDataSourcesView();
 
@@ -242,7 +241,7 @@ namespace ReportDeployer.GUI
                     var name = selectedDS.Name + "1";
                     var i = 1;
 
-                    while (Config.IsExistDataSource(name))
+                    while (Storage.Config.IsExistDataSource(name))
                     {
                         i++;
                         name = selectedDS.Name + i;
@@ -259,7 +258,7 @@ namespace ReportDeployer.GUI
                                      Credentials = selectedDS.Credentials
                                  };
 
-                    Config.AddDataSource(ds);
+                    Storage.Config.AddDataSource(ds);
 
                     mainWindow.updateDataSourcesView();
 
@@ -286,7 +285,7 @@ namespace ReportDeployer.GUI
                     // Deletion is written to the config straight away, with no separate save step.
                     // The report list's data source combo and file view are then refreshed so they
                     // no longer offer the removed name.
-                    Config.DeleteDataSource(selectedDS.Name);
+                    Storage.Config.DeleteDataSource(selectedDS.Name);
                     Util.saveConfig();
 
                     ((ReportListModule)UserControlModules.ReportListModule).updateDataSourceComboBox();
@@ -338,7 +337,7 @@ namespace ReportDeployer.GUI
                             // A name that is already taken blocks saving and keeps focus on the
                             // field. The entity's name is left unchanged in that case, because the
                             // rename below is skipped.
-                            if (Config.IsExistDataSource((string) e.NewValue))
+                            if (Storage.Config.IsExistDataSource((string) e.NewValue))
                             {
                                 saveButton.IsEnabled = false;
                                 textBox.Focus();
@@ -431,9 +430,9 @@ namespace ReportDeployer.GUI
                     // Config.IsExistDataSource against the typed text. Once the rename has gone
                     // through, that name exists, and the field would be marked as an error.
                     if ((textBox.Name == "dataSourceNameText") && (!isNull) &&
-                        (!Config.IsExistDataSource((string) e.NewValue)))
+                        (!Storage.Config.IsExistDataSource((string) e.NewValue)))
                     {
-                        Config.ChangeDataSourceName(selectedDS.Name, (e.NewValue).ToString());
+                        Storage.Config.ChangeDataSourceName(selectedDS.Name, (e.NewValue).ToString());
 
                         ((ReportListModule)UserControlModules.ReportListModule).updateDataSourceComboBox();
                         mainWindow.updateReportsListFilesView();
@@ -517,7 +516,7 @@ namespace ReportDeployer.GUI
                 {
                     var hasErrors = false;
 
-                    if ((dataSourceNameText.Text == string.Empty) || (Config.IsExistDataSource(dataSourceNameText.Text)))
+                    if ((dataSourceNameText.Text == string.Empty) || (Storage.Config.IsExistDataSource(dataSourceNameText.Text)))
                     {
                         dataSourceNameText.BorderTemplate = templateError;
                         hasErrors = true;
@@ -573,7 +572,7 @@ namespace ReportDeployer.GUI
                         {
                             dataSourceNameText.BorderTemplate =
                                 (dataSourceNameText.Text != string.Empty
-                                 && !Config.IsExistDataSource(dataSourceNameText.Text))
+                                 && !Storage.Config.IsExistDataSource(dataSourceNameText.Text))
                                     ? templateNotSaved
                                     : templateError;
                         }

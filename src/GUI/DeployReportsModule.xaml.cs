@@ -91,7 +91,7 @@ namespace ReportDeployer.GUI
         this.treeListViewReports.DeleteNode(n);
       }
 
-      ReportGroup rg = reportsListFile.ParentReportGroup;
+      Entities.ReportGroup rg = reportsListFile.ParentReportGroup;
       Util.addNode(this.treeListViewReports, null, rg);
     }
 

@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Grid;
 using ReportDeployer.Entities;
 using ReportDeployer.Utilites;
-using SQLSoupProject.Reporting.RSBuild;
 using DevExpress.Xpf.Core;
 
 namespace ReportDeployer.GUI

@@ -1,5 +1,5 @@
 using ReportDeployer.Entities;
-using ReportDeployer.Utilites.Storage;
+using ReportDeployer.Utilites;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,7 +24,7 @@ namespace ReportDeployer.GUI
             {
                 // AddRange throws if Config returns null.
                 var reportsListFiles = new List<ReportsListFile>();
-                reportsListFiles.AddRange(Config.GetReportsListFiles());
+                reportsListFiles.AddRange(Storage.Config.GetReportsListFiles());
                 // Every read builds a new list and view from stored settings, so sorting,
                 // filtering and the current item on an earlier view are not carried over after a
                 // reload.
@@ -37,7 +37,7 @@ namespace ReportDeployer.GUI
             get
             {
                 var reportServers = new List<ReportServer>();
-                reportServers.AddRange(Config.GetReportServers());
+                reportServers.AddRange(Storage.Config.GetReportServers());
                 return new System.Windows.Data.ListCollectionView(reportServers);
             }
         }
@@ -47,7 +47,7 @@ namespace ReportDeployer.GUI
             get
             {
                 var dataSources = new List<DataSource>();
-                dataSources.AddRange(Config.GetDataSources());
+                dataSources.AddRange(Storage.Config.GetDataSources());
                 return new System.Windows.Data.ListCollectionView(dataSources);
             }
         }
