@@ -212,7 +212,7 @@ namespace ReportDeployer
         {
             if (sourceSVNFolder != null)
             {
-                string reportDeployerCode = Storage.UserConfig.SVNFolder.ToUpper();
+                string reportDeployerCode = Storage.UserConfig.SVNFolder;
                 if (sourceSVNFolder.ToUpper().StartsWith("%SVN%"))
                 {
                     sourceSVNFolder = reportDeployerCode +

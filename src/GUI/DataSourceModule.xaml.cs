@@ -43,11 +43,11 @@ namespace ReportDeployer.GUI
 
             this.mainWindow = mainWindow;
 
-            // With no data sources configured, the report server ribbon buttons start disabled and
+            // With no data sources configured, the data source ribbon buttons start disabled and
             // the properties panel starts hidden.
             if (Storage.Config.DataSourcesCount == 0)
             {
-                mainWindow.changeStatusRibbonButtonsRS(false);
+                mainWindow.changeStatusRibbonButtonsDS(false);
                 disableRightPanel();
             }
 

@@ -60,6 +60,7 @@ namespace ReportDeployer.GUI
       this.reportsListFile = reportsListFile;
       this.reportListComboBox.EditValue = reportsListFile.Name;
       this.reportServerText.EditValue = reportsListFile.reportServer.Name;
+      this.sourceFolderText.EditValue = reportsListFile.SourceFolder;
 
       this.fillReportListsTree(reportsListFile);
 
