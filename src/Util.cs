@@ -23,9 +23,9 @@ namespace ReportDeployer
             string res = string.Empty;
             if (str != null && !str.Equals(string.Empty))
             {
-                int r = str.LastIndexOf('=');
-                int len = str.Length - r;
-                res = str.Substring(r + 1, len - 1);
+                // The value of the Initial Catalog (or Database) key, up to the next semicolon.
+                res = System.Text.RegularExpressions.Regex.Match(str, @"(?:^|;)\s*(?:Initial Catalog|Database)\s*=([^;]*)",
+                    System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
             }
             return res.Trim();
         }

@@ -143,8 +143,9 @@ namespace ReportDeployer.GUI
                         userText.EditValue = selectedDS.Credentials.UserName;
                         passwordText.EditValue = selectedDS.Credentials.Password;
 
-                        // Runs after all values are loaded, so the enabled states match the loaded
-                        // entry's credential settings.
+                        // Runs after all values are loaded and the editors are enabled, so the
+                        // enabled states match the loaded entry's credential settings.
+                        changeControlsStatus(true);
                         dsWindowsCreditalsCheck_checkStatus();
 
                         propertiesPanel.Visibility = Visibility.Visible;
@@ -152,7 +153,6 @@ namespace ReportDeployer.GUI
 
                     mainWindow.changeStatusRibbonButtonsDS(true);
 
-                    changeControlsStatus(true);
                     changeFieldsTemplate();
                 }
             }
@@ -247,7 +247,8 @@ namespace ReportDeployer.GUI
                         name = selectedDS.Name + i;
                     }
 
-                    // Credentials is assigned from the source entry, not built new.
+                    // The copy gets its own Credentials, so editing it leaves the source entry's as
+                    // they are.
                     var ds = new DataSource
                                  {
                                      Name = name,
@@ -255,7 +256,13 @@ namespace ReportDeployer.GUI
                                      Overwrite = selectedDS.Overwrite,
                                      ConnectionString = selectedDS.ConnectionString,
                                      CredentialRetrieval = selectedDS.CredentialRetrieval,
-                                     Credentials = selectedDS.Credentials
+                                     Credentials = new Credentials
+                                                       {
+                                                           UserName = selectedDS.Credentials.UserName,
+                                                           Password = selectedDS.Credentials.Password,
+                                                           Domen = selectedDS.Credentials.Domen,
+                                                           WindowsCredentials = selectedDS.Credentials.WindowsCredentials
+                                                       }
                                  };
 
                     Storage.Config.AddDataSource(ds);
@@ -372,7 +379,10 @@ namespace ReportDeployer.GUI
                             break;
 
                         case "credentialRetrievalComboBox":
-                            selectedDS.CredentialRetrieval = (e.NewValue).ToString();
+                            if (!isNull)
+                            {
+                                selectedDS.CredentialRetrieval = (e.NewValue).ToString();
+                            }
                             credentialRetrievalComboBox_check();
 
                             selectedDS.IsCredentialRetrievalSaved = false;

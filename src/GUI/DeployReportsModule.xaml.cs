@@ -64,10 +64,14 @@ namespace ReportDeployer.GUI
 
       this.fillReportListsTree(reportsListFile);
 
-      this.mainWindow.startDeployButton.IsVisible = true;
-      this.mainWindow.startDeployButton.IsEnabled = true;
+      // While a deploy runs, the start and stop buttons stay as startDeploy set them.
+      if (bw == null || !bw.IsBusy)
+      {
+        this.mainWindow.startDeployButton.IsVisible = true;
+        this.mainWindow.startDeployButton.IsEnabled = true;
 
-      this.mainWindow.stopDeployButton.IsVisible = false;
+        this.mainWindow.stopDeployButton.IsVisible = false;
+      }
     }
 
     public void fillReportListComboBox()

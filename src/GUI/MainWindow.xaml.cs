@@ -223,12 +223,15 @@ namespace ReportDeployer.GUI
                 ((DeployReportsModule)UserControlModules.DeployReportsModule).setReportsListFile(rlFile);
 
                 ((DeployReportsModule)UserControlModules.DeployReportsModule).outputBox.Text = String.Empty;
-                // The current page is passed as the rollback target in case the current module
-                // refuses to close.
-                switchEntityModule(UserControlModules.DeployReportsModule, ribbonControl.SelectedPage);
-                // Setting the page raises SelectedPageChanged, which refills the combo box and
-                // switches to the same module again.
-                ribbonControl.SelectedPage = deployPage;
+                // The page has not changed yet, so there is nothing to roll back to if the current
+                // module refuses to close.
+                switchEntityModule(UserControlModules.DeployReportsModule, null);
+                // Only once the switch went through: setting the page raises SelectedPageChanged,
+                // which refills the combo box and switches to the same module again.
+                if (contentArea.Content == UserControlModules.DeployReportsModule)
+                {
+                    ribbonControl.SelectedPage = deployPage;
+                }
             }
         }
 

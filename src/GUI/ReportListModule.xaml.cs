@@ -245,7 +245,7 @@ namespace ReportDeployer.GUI
             {
                 MessageBoxResult messageBoxResult = MessageBoxResult.Yes;
                 if (showMessage)
-                    messageBoxResult = DXMessageBox.Show(string.Format("Are you sure you want to delete this report list?", selectedRLF.Name), "Confirm Delete", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                    messageBoxResult = DXMessageBox.Show(string.Format("Are you sure you want to delete the report list '{0}'?", selectedRLF.Name), "Confirm Delete", MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (messageBoxResult == MessageBoxResult.Yes)
                 {
                     Storage.Config.DeleteReportsListFile(selectedRLF.Name);

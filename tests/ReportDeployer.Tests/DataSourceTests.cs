@@ -25,7 +25,8 @@ namespace ReportDeployer.Tests
             DataSource copy = new DataSource
             {
                 Name = sales.Name + "1", Publish = sales.Publish, Overwrite = sales.Overwrite, ConnectionString = sales.ConnectionString,
-                CredentialRetrieval = sales.CredentialRetrieval, Credentials = sales.Credentials
+                CredentialRetrieval = sales.CredentialRetrieval,
+                Credentials = new Credentials { UserName = sales.Credentials.UserName, Password = sales.Credentials.Password }
             };
             Storage.Config.AddDataSource(copy);
             Storage.Config.ChangeDataSourceName("Sales1", "Archive");
@@ -41,6 +42,15 @@ namespace ReportDeployer.Tests
             Assert.Equal("pw", archive.Credentials.Password);
             Assert.True(archive.Publish);
             Assert.Equal("Sales", Storage.Config.GetDataSource("Sales").Database);
+        }
+
+        [Fact]
+        public void DatabaseIsTheValueOfItsOwnKey()
+        {
+            DataSource ds = new DataSource { ConnectionString = "Data Source=sql1;Initial Catalog=Sales;Integrated Security=True;" };
+
+            Assert.Equal("Sales", ds.Database);
+            Assert.Equal("sql1", ds.SQLServer);
         }
     }
 }
