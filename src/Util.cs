@@ -212,10 +212,10 @@ namespace ReportDeployer
         {
             if (sourceSVNFolder != null)
             {
-                string reportDeployerCode = Storage.UserConfig.SVNFolder;
+                string svnFolder = Storage.UserConfig.SVNFolder;
                 if (sourceSVNFolder.ToUpper().StartsWith("%SVN%"))
                 {
-                    sourceSVNFolder = reportDeployerCode +
+                    sourceSVNFolder = svnFolder +
                         sourceSVNFolder.Substring("%SVN%".Length);
                 }
             }
@@ -233,12 +233,12 @@ namespace ReportDeployer
 
             if (sourceSVNFolder != null)
             {
-                string reportDeployerCode = Storage.UserConfig.SVNFolder.ToUpper();
-                if (sourceSVNFolder.ToUpper().StartsWith(reportDeployerCode) &&
-                    reportDeployerCode != string.Empty)
+                string svnFolder = Storage.UserConfig.SVNFolder.ToUpper();
+                if (sourceSVNFolder.ToUpper().StartsWith(svnFolder) &&
+                    svnFolder != string.Empty)
                 {
                     codedSourceSVNFolder = "%SVN%" +
-                        sourceSVNFolder.Substring(reportDeployerCode.Length);
+                        sourceSVNFolder.Substring(svnFolder.Length);
                 }
                 else
                 {
@@ -314,7 +314,7 @@ namespace ReportDeployer
             }
 
             DialogResult result = browseFolderDialog.ShowDialog();
-            if (result.ToString().Equals("OK"))
+            if (result == DialogResult.OK)
             {
                 res = browseFolderDialog.SelectedPath;
             }
