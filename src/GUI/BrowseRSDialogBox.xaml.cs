@@ -17,11 +17,11 @@ namespace ReportDeployer.GUI
     {
         private string selectedPath;
 
-        public BrowseRSDialogBox(List<string> t)
+        public BrowseRSDialogBox(List<string> folders)
         {
             this.InitializeComponent();
             TreeListNode node = new TreeListNode() { Content = new TNData("\\", "\\") };
-            foreach (var row in t)
+            foreach (var row in folders)
             {
                 this.addNode(node, row);
             }
@@ -33,28 +33,28 @@ namespace ReportDeployer.GUI
 
         private void addNode(TreeListNode parentNode, string nodeData)
         {
-            string[] nodeNameS = nodeData.Split('/');
-            for (int i = 1; i < nodeNameS.Count(); i++)
+            string[] nodeNames = nodeData.Split('/');
+            for (int i = 1; i < nodeNames.Count(); i++)
             {
-                string nodeName = nodeNameS[i];
-                bool isContainall = false;
+                string nodeName = nodeNames[i];
+                bool isFound = false;
                 foreach(TreeListNode node in parentNode.Nodes)
                 {
                     if (((TNData)node.Content).Name == nodeName)
                     {
                         parentNode = node;
-                        isContainall = true;
+                        isFound = true;
                         break;
                     }
                 }
-                if (!isContainall)
+                if (!isFound)
                 {
                     string nodePath = "";
                     for(int j = 1; j <= i; j++)
                     {
-                        if (nodeNameS[j] != "")
+                        if (nodeNames[j] != "")
                         {
-                            nodePath = string.Format("{0}\\{1}", nodePath, nodeNameS[j]);
+                            nodePath = string.Format("{0}\\{1}", nodePath, nodeNames[j]);
                         }
                     }
                     TreeListNode node = new TreeListNode() { Content = new TNData(nodeName, nodePath) };
