@@ -22,7 +22,7 @@ namespace ReportDeployer.Utilites
         private XElement getReportServersElement()
         {
             XElement reportServerElements= new XElement("ReportServers"),
-                childElement, childElement2;
+                childElement, lastUserElement;
 
             foreach (ReportServer item in Storage.Config.GetReportServers())
             {
@@ -32,12 +32,12 @@ namespace ReportDeployer.Utilites
 
                 // Only the last user's name, domain and Windows-credentials flag are written. The
                 // password is not stored.
-                childElement2 = new XElement("LastUser");
-                childElement2.Add(new XElement("Name", item.Credentials.UserName));
-                childElement2.Add(new XElement("Domen", item.Credentials.Domen));
-                childElement2.Add(new XElement("windowsCredentials", item.Credentials.WindowsCredentials));
+                lastUserElement = new XElement("LastUser");
+                lastUserElement.Add(new XElement("Name", item.Credentials.UserName));
+                lastUserElement.Add(new XElement("Domen", item.Credentials.Domen));
+                lastUserElement.Add(new XElement("windowsCredentials", item.Credentials.WindowsCredentials));
 
-                childElement.Add(childElement2);
+                childElement.Add(lastUserElement);
 
                 reportServerElements.Add(childElement);
             }
@@ -58,7 +58,7 @@ namespace ReportDeployer.Utilites
                 childElement.Add(new XAttribute("Path", item.Path));
                 reportsListsFilesElement.Add(childElement);
             }
-            return reportsListsFilesElement; ;
+            return reportsListsFilesElement;
         }
 
         private XElement getDataSourcesElement()
@@ -69,7 +69,7 @@ namespace ReportDeployer.Utilites
             {
                 dataSourcesElement.Add(getDataSourceElement(item));
             }
-            return dataSourcesElement; ;
+            return dataSourcesElement;
         }
     }
 }
